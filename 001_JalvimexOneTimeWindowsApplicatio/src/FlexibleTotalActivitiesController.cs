@@ -54,7 +54,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 			// ignored.
 			switch (mcea.Action)
 			{
-				case ModelChangedAction.TimedActivityAdd:
+				case ModelChangedAction.Added:
 
 					if (this.WithinTimeSpan(mcea.TimedActivity))
 					{
@@ -62,7 +62,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 					}
 					break;
 
-				case ModelChangedAction.TimedActivityChangeTime:
+				case ModelChangedAction.Changed:
 
 					if (this.WithinTimeSpan(mcea.TimedActivity))
 					{
@@ -70,7 +70,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 					}
 					break;
 
-				case ModelChangedAction.TimedActivityChangeActivity:
+				case ModelChangedAction.NamesChanged:
 
 					if (this.WithinTimeSpan(mcea.TimedActivity))
 					{
@@ -78,7 +78,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 					}
 					break;
 
-				case ModelChangedAction.TimedActivityRemove:
+				case ModelChangedAction.Deleted:
 					
 					if (this.WithinTimeSpan(mcea.TimedActivity))
 					{

@@ -17,6 +17,19 @@ namespace Jalvimex.OneTime.WindowsApplication
 		private Jalvimex.OneTime.Model.Model model;
 		private DateTime month;
 
+		public MonthActivitiesViewController(TimedActivitiesView view, DateTimePicker dateTime, Jalvimex.OneTime.Model.Model model)
+		{
+			this.view = view;
+			this.dateTime = dateTime;
+			this.model = model;
+			this.month = dateTime.Value;
+
+			this.dateTime.ValueChanged += new EventHandler(dateTime_ValueChanged);
+			this.model.ModelChanged += new Jalvimex.OneTime.Model.Model.ModelChangedEventHandler(model_ModelChanged);
+
+			Refresh();
+		}
+
 		private void model_ModelChanged(ModelChangedEventArgs mcea)
 		{
 			if(mcea.Action == ModelChangedAction.Added)
@@ -33,7 +46,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 				if(item != null)
 					view.Items.Remove(item);
 			}
-			else if(mcea.Action == ModelChangedAction.Updated)
+			else if(mcea.Action == ModelChangedAction.Changed)
 			{
 				ListViewItem item = view.FindItem(mcea.TimedActivity);
 				if(item != null)

@@ -18,6 +18,19 @@ namespace Jalvimex.OneTime.WindowsApplication
 		private Jalvimex.OneTime.Model.Model model;
 		private DateTime month;
 
+		public MonthTotalActivitiesViewController(TotalActivitiesView view, DateTimePicker dateTime, Jalvimex.OneTime.Model.Model model)
+		{
+			this.view = view;
+			this.dateTime = dateTime;
+			this.model = model;
+			this.month = dateTime.Value;
+
+			this.dateTime.ValueChanged += new EventHandler(dateTime_ValueChanged);
+			this.model.ModelChanged += new Jalvimex.OneTime.Model.Model.ModelChangedEventHandler(model_ModelChanged);
+
+			Refresh();
+		}
+
 
 		private void model_ModelChanged(ModelChangedEventArgs mcea)
 		{
@@ -38,7 +51,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 					if(endMonth.Date >= mcea.TimedActivity.Start.Date)
 						Refresh();
 			}
-			else if(mcea.Action == ModelChangedAction.Updated)
+			else if(mcea.Action == ModelChangedAction.Changed)
 			{
 				if(startMonth.Date <= mcea.TimedActivity.Start.Date)
 					if(endMonth.Date >= mcea.TimedActivity.Start.Date)

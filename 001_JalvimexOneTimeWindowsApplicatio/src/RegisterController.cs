@@ -30,7 +30,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 			   LinkLabel lBuy = new LinkLabel();
 			   lBuy.Text = "buy";
                     lBuy.Parent = form;
-			   link.AutoSize = true;
+			   lBuy.AutoSize = true;
                     lBuy.Location = new Point(180, 394);
 			   lBuy.Click += new EventHandler(this.lnkLabelBuy_Click);
                     lBuy.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;

@@ -64,7 +64,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 				if(item != null)
 					view.Items.Remove(item);
 			}
-			else if(mcea.Action == ModelChangedAction.Updated)
+			else if(mcea.Action == ModelChangedAction.Changed)
 			{
 				// Is the item in the view?
 				ListViewItem item = view.FindItem(mcea.TimedActivity);

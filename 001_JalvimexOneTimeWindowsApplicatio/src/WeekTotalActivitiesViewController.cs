@@ -78,7 +78,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 			// Every handled action refreshes only when the entry's start date falls inside the
 			// shown week, with time of day dropped through Date. Any other action leaves the view
 			// as it is.
-			if(mcea.Action == ModelChangedAction.Add)
+			if(mcea.Action == ModelChangedAction.Added)
 			{
 				if((dayFrom.Date <= mcea.TimedActivity.Start.Date) && (dayTo.Date >= mcea.TimedActivity.Start.Date))
 				{
@@ -86,7 +86,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 					this.view.ShowTotalActivities(tacActivites);
 				}
 			}
-			else if(mcea.Action == ModelChangedAction.Delete)
+			else if(mcea.Action == ModelChangedAction.Deleted)
 			{
 				if((dayFrom.Date <= mcea.TimedActivity.Start.Date) && (dayTo.Date >= mcea.TimedActivity.Start.Date))
 				{
@@ -94,7 +94,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 					this.view.ShowTotalActivities(tacActivites);
 				}
 			}
-			else if(mcea.Action == ModelChangedAction.LoadingNew)
+			else if(mcea.Action == ModelChangedAction.Started)
 			{
 				if((dayFrom.Date <= mcea.TimedActivity.Start.Date) && (dayTo.Date >= mcea.TimedActivity.Start.Date))
 				{
@@ -102,7 +102,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 					this.view.ShowTotalActivities(tacActivites);
 				}
 			}
-			else if(mcea.Action == ModelChangedAction.Update)
+			else if(mcea.Action == ModelChangedAction.Changed)
 			{
 				if((dayFrom.Date <= mcea.TimedActivity.Start.Date) && (dayTo.Date >= mcea.TimedActivity.Start.Date))
 				{

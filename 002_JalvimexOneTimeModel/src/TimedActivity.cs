@@ -12,7 +12,7 @@ namespace Jalvimex.OneTime.Model
 	/// constructor; the keys "start", "stop" and "act" must match in both places.
 	/// </summary>
 	[Serializable]
-	public class TimedActivity
+	public class TimedActivity : System.Runtime.Serialization.ISerializable
 	{
 		private DateTime start = DateTime.MinValue;
 		private DateTime stop = DateTime.MinValue;
@@ -234,12 +234,9 @@ namespace Jalvimex.OneTime.Model
 				{
 					sa = start.ToShortDateString();
 					sa += ", " + start.ToShortTimeString() + " - " + stop.ToShortTimeString();
-					sa += "\t" + activity;
 					TimeSpan duration;
 					duration = stop - start;
-					// This assignment replaces the date, times and name built above, so a finished
-					// activity yields only its duration text.
-					sa = ConvertTimeSpan(duration);
+					sa += "\t" + ConvertTimeSpan(duration) + "\t" + activity;
 				}
 				else
 				{

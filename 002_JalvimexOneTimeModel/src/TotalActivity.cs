@@ -9,8 +9,14 @@ namespace Jalvimex.OneTime.Model
 		private TimeSpan duration;
 		private string activity;
 
+		public TotalActivity(string activity, TimeSpan duration)
+		{
+			this.activity = activity;
+			this.duration = duration;
+		}
+
 		/// <summary>
-		/// Read-only; no setter or constructor assigns these fields.
+		/// Read-only; only the constructor assigns these fields.
 		/// </summary>
 		public TimeSpan Duration	{ get { return duration; } }
 		public string Activity		{ get { return activity; } }
