@@ -47,6 +47,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 		private MonthActivitiesViewController monthController;
 		private MonthTotalActivitiesViewController monthTotalController;
 		private FlexibleTotalActivitiesController totalController;
+		private bool hideRequested = false;
 
 		/// <summary>
 		/// Raised when the tray icon is double-clicked.
@@ -349,6 +350,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "MainForm";
 			this.Text = "OneTime";
+			this.Activated += new System.EventHandler(this.MainForm_Activated);
 			this.Resize += new System.EventHandler(this.MainForm_Resize);
 			this.tabControl.ResumeLayout(false);
 			this.tabWeek.ResumeLayout(false);
@@ -408,10 +410,22 @@ namespace Jalvimex.OneTime.WindowsApplication
 				this.model.Delete((TimedActivity) item.Tag);
 		}
 
+		/// <summary>
+		/// Asks once to be hidden when minimized: showing the hidden, still minimized form may
+		/// resize it again before it is restored, and that must not hide it anew.
+		/// </summary>
 		private void MainForm_Resize(object sender, System.EventArgs e)
 		{
-			if (this.WindowState == FormWindowState.Minimized && this.HideFormRequest != null)
+			if (this.WindowState == FormWindowState.Minimized && !this.hideRequested && this.HideFormRequest != null)
+			{
+				this.hideRequested = true;
 				this.HideFormRequest(this, EventArgs.Empty);
+			}
+		}
+
+		private void MainForm_Activated(object sender, System.EventArgs e)
+		{
+			this.hideRequested = false;
 		}
 
 		private void notifyIcon_DoubleClick(object sender, System.EventArgs e)
