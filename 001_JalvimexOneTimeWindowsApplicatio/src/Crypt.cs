@@ -17,7 +17,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 		/// <param name="key">pass phrase the key is derived from</param>
 		public static string Encrypt(string text, string key)
 		{
-			Rfc2898DeriveBytes derived = new Rfc2898DeriveBytes(key, Encoding.UTF8.GetBytes("Jalvimex.OneTime"), 1000);
+			using (Rfc2898DeriveBytes derived = new Rfc2898DeriveBytes(key, Encoding.UTF8.GetBytes("Jalvimex.OneTime"), 1000))
 			using (Aes aes = Aes.Create())
 			{
 				aes.Key = derived.GetBytes(32);
