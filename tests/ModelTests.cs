@@ -65,8 +65,8 @@ namespace Jalvimex.OneTime.Tests
 			DateTime today = DateTime.Today;
 			Helpers.Add(model, "b", today.AddDays(-2).AddMinutes(-1), today.AddDays(-2).AddMinutes(30));
 			Helpers.Add(model, "b", today.AddDays(1), today.AddDays(1).AddHours(1));
-			Helpers.Add(model, "b", today.AddDays(-2), today.AddDays(-2).AddHours(1));
 			Helpers.Add(model, "a", today.AddDays(-1).AddHours(10), today.AddDays(-1).AddHours(10.5));
+			Helpers.Add(model, "b", today.AddDays(-2), today.AddDays(-2).AddHours(1));
 			Helpers.Add(model, "a", today, DateTime.MinValue);
 
 			DateTime from = today.AddDays(-2).AddHours(12);
