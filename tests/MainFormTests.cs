@@ -62,6 +62,14 @@ namespace Jalvimex.OneTime.Tests
 			Assert.Equal("write", weekTotals.Items[0].SubItems[1].Text);
 			Assert.StartsWith("write", label.Text);
 			Assert.Equal(Color.Black, label.ForeColor);
+			using (Bitmap bitmap = new Bitmap(label.Width, label.Height))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			{
+				PaintEventArgs paint = new PaintEventArgs(graphics, label.ClientRectangle);
+				Helpers.Call(label, "OnPaint", paint);
+				Helpers.Call(label, "OnPaint", paint);
+				graphics.Clear(Color.White);
+			}
 
 			this.Control<Button>("btnStop").PerformClick();
 			Assert.NotEqual("", week.Items[0].SubItems[2].Text);

@@ -78,8 +78,8 @@ namespace Jalvimex.OneTime.Model
 			}
 			else
 				g.DrawString(Text, Font, b, 1, 1);
-			// Graphics belongs to the paint event; the brush is not disposed.
-			g.Dispose();
+			// Graphics belongs to the paint event; only the brush is disposed here.
+			b.Dispose();
 
 
 		}
