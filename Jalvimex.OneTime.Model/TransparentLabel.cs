@@ -29,7 +29,7 @@ namespace Jalvimex.OneTime.Model
 			}
 		}
 
-		public bool AlighRight
+		public bool AlignRight
 		{
 			set
 			{

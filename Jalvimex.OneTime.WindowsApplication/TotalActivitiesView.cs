@@ -112,9 +112,9 @@ namespace Jalvimex.OneTime.WindowsApplication
 				subItems[1] = "Total";
 				// Neither the blank row nor the total row has a Tag, so code reading Tag has to
 				// allow for null on those rows.
-				ListViewItem empltyItem = new ListViewItem(empty);
+				ListViewItem emptyItem = new ListViewItem(empty);
 				ListViewItem totalItem = new ListViewItem(subItems);
-				Items.Add(empltyItem);
+				Items.Add(emptyItem);
 				Items.Add(totalItem);
 			}
 			finally
