@@ -6,7 +6,7 @@ using Jalvimex.OneTime.Model;
 namespace Jalvimex.OneTime.WindowsApplication
 {
 	/// <summary>
-	/// Kontròler pøehledu èinností za tıden.
+	/// Kontroler přehledu činností za týden.
 	/// </summary>
 	public class WeekTotalActivitiesViewController
 	{
@@ -27,9 +27,9 @@ namespace Jalvimex.OneTime.WindowsApplication
 		/// <summary>
 		/// Konstruktor.
 		/// </summary>
-		/// <param name="view">Pohled pro zobrazení pøehledu po datu.</param>
-		/// <param name="minusWeek">Tlaèítko pro odebrání 1 tıdne.</param>
-		/// <param name="plusWeek">Tlaèítko pro pøidání 1 tıdne.</param>
+		/// <param name="view">Pohled pro zobrazení přehledu po datu.</param>
+		/// <param name="minusWeek">Tlačítko pro odebrání 1 týdne.</param>
+		/// <param name="plusWeek">Tlačítko pro přidání 1 týdne.</param>
 		/// <param name="lblWeek">Label pro zobrazeí dat.</param>
 		/// <param name="model">Aktuální model.</param>
 		public WeekTotalActivitiesViewController(TotalActivitiesView view, Button minusWeek, Button plusWeek, Label lblWeek, Model.Model model)
@@ -52,11 +52,11 @@ namespace Jalvimex.OneTime.WindowsApplication
 
 			this.lblWeek.Text = this.dayFrom.ToShortDateString() + " - " + this.dayTo.ToShortDateString();
 
-			//registrace do udalosti ze zmìny dat.
+			//registrace do udalosti ze změny dat.
 			this.model.ModelChanged += new Model.Model.ModelChangedEventHandler(model_ModelChanged);
 
-			ArrayList tacActivites = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
-			this.view.ShowTotalActivities(tacActivites);
+			ArrayList totalActivities = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
+			this.view.ShowTotalActivities(totalActivities);
 		}
 
 		/// <summary>
@@ -65,14 +65,14 @@ namespace Jalvimex.OneTime.WindowsApplication
 		public void Update()
 		{
 			// Reloads the shown week without checking what changed.
-			ArrayList tacActivites = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
-			this.view.ShowTotalActivities(tacActivites);
+			ArrayList totalActivities = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
+			this.view.ShowTotalActivities(totalActivities);
 		}
 
 		/// <summary>
-		/// Zpracuje událost ze zmìny datasetu.
+		/// Zpracuje událost ze změny datasetu.
 		/// </summary>
-		/// <param name="mcea">Obsahuje typ akce, která zapalila tuto událost a dedikovanı timed activity.</param>
+		/// <param name="mcea">Obsahuje typ akce, která zapalila tuto událost a dedikovaný timed activity.</param>
 		private void model_ModelChanged(ModelChangedEventArgs mcea)
 		{
 			// Every handled action refreshes only when the entry's start date falls inside the
@@ -82,38 +82,38 @@ namespace Jalvimex.OneTime.WindowsApplication
 			{
 				if((dayFrom.Date <= mcea.TimedActivity.Start.Date) && (dayTo.Date >= mcea.TimedActivity.Start.Date))
 				{
-					ArrayList tacActivites = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
-					this.view.ShowTotalActivities(tacActivites);
+					ArrayList totalActivities = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
+					this.view.ShowTotalActivities(totalActivities);
 				}
 			}
 			else if(mcea.Action == ModelChangedAction.Deleted)
 			{
 				if((dayFrom.Date <= mcea.TimedActivity.Start.Date) && (dayTo.Date >= mcea.TimedActivity.Start.Date))
 				{
-					ArrayList tacActivites = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
-					this.view.ShowTotalActivities(tacActivites);
+					ArrayList totalActivities = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
+					this.view.ShowTotalActivities(totalActivities);
 				}
 			}
 			else if(mcea.Action == ModelChangedAction.Started)
 			{
 				if((dayFrom.Date <= mcea.TimedActivity.Start.Date) && (dayTo.Date >= mcea.TimedActivity.Start.Date))
 				{
-					ArrayList tacActivites = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
-					this.view.ShowTotalActivities(tacActivites);
+					ArrayList totalActivities = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
+					this.view.ShowTotalActivities(totalActivities);
 				}
 			}
 			else if(mcea.Action == ModelChangedAction.Changed)
 			{
 				if((dayFrom.Date <= mcea.TimedActivity.Start.Date) && (dayTo.Date >= mcea.TimedActivity.Start.Date))
 				{
-					ArrayList tacActivites = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
-					this.view.ShowTotalActivities(tacActivites);
+					ArrayList totalActivities = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
+					this.view.ShowTotalActivities(totalActivities);
 				}
 			}
 		}
 
 		/// <summary>
-		/// Ubere tıden.
+		/// Ubere týden.
 		/// </summary>
 		/// <param name="sender">Event sender.</param>
 		/// <param name="e">Event arguments.</param>
@@ -125,12 +125,12 @@ namespace Jalvimex.OneTime.WindowsApplication
 
 			this.lblWeek.Text = this.dayFrom.ToShortDateString() + " - " + this.dayTo.ToShortDateString();
 
-			ArrayList tacActivites = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
-			this.view.ShowTotalActivities(tacActivites);
+			ArrayList totalActivities = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
+			this.view.ShowTotalActivities(totalActivities);
 		}
 
 		/// <summary>
-		/// Pøidá tıden.
+		/// Přidá týden.
 		/// </summary>
 		/// <param name="sender">Event sender.</param>
 		/// <param name="e">Event arguments.</param>
@@ -150,8 +150,8 @@ namespace Jalvimex.OneTime.WindowsApplication
 
 			this.lblWeek.Text = this.dayFrom.ToShortDateString() + " - " + this.dayTo.ToShortDateString();
 
-			ArrayList tacActivites = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
-			this.view.ShowTotalActivities(tacActivites);
+			ArrayList totalActivities = new ArrayList(this.model.GetTotalActivities(dayFrom, dayTo));
+			this.view.ShowTotalActivities(totalActivities);
 		}
 
 		/// <summary>
@@ -223,7 +223,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 		}
 
 		/// <summary>
-		/// Vrací pocátek vıbraného období.
+		/// Vrací pocátek výbraného období.
 		/// </summary>
 		public DateTime GetStart()
 		{
@@ -231,7 +231,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 		}
 
 		/// <summary>
-		/// Vrací konec vıbraného období.
+		/// Vrací konec výbraného období.
 		/// </summary>
 		public DateTime GetEnd()
 		{
