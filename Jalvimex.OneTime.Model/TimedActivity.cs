@@ -194,7 +194,6 @@ namespace Jalvimex.OneTime.Model
 			string retVal = "";
 			// Hour 1 is arbitrary; only the "mm" format is used, which pads minutes to two digits.
 			DateTime dt = new DateTime(1, 1, 1, 1, duration.Minutes, 0, 0);
-			DateTime dt2 = new DateTime(1, 1, 1, duration.Hours, 0, 0, 0);
 			if (duration.Hours == 0 && duration.Days == 0)
 				retVal += duration.Minutes.ToString() + " mins";
 			else
@@ -211,7 +210,6 @@ namespace Jalvimex.OneTime.Model
 		{
 			string retVal = "";
 			DateTime dt = new DateTime(1, 1, 1, 1, duration.Minutes, 0, 0);
-			DateTime dt2 = new DateTime(1, 1, 1, duration.Hours, 0, 0, 0);
 			if (duration.Hours == 0 && duration.Days == 0)
 				retVal += duration.Minutes.ToString() + " minutes";
 			else

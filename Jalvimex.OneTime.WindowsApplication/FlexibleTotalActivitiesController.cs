@@ -3,7 +3,6 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Jalvimex.OneTime.Model;
-using Jalvimex.OneTime.WindowsApplication;
 
 namespace Jalvimex.OneTime.WindowsApplication
 {
@@ -105,8 +104,7 @@ namespace Jalvimex.OneTime.WindowsApplication
 		/// </summary>
 		public void Update()
 		{
-			// The cast throws InvalidCastException if the model's result is not an ICollection.
-			ArrayList ta = new ArrayList((ICollection) this.model.GetTotalActivities(this.start.Value, this.stop.Value));
+			ArrayList ta = new ArrayList(this.model.GetTotalActivities(this.start.Value, this.stop.Value));
 
 			this.view.ShowTotalActivities(ta);
 		}

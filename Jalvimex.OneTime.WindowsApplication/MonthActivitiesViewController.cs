@@ -100,15 +100,13 @@ namespace Jalvimex.OneTime.WindowsApplication
 
 		public DateTime GetStart()
 		{
-			DateTime startMonth = new DateTime(month.Year, month.Month, 1, 0, 0, 0, 0);
-			return startMonth;
+			return new DateTime(month.Year, month.Month, 1, 0, 0, 0, 0);
 		}
 
 		public DateTime GetEnd()
 		{
 			DateTime startMonth = new DateTime(month.Year, month.Month, 1, 0, 0, 0, 0);
-			DateTime endMonth = GetEndOfMonth(startMonth);
-			return endMonth;
+			return GetEndOfMonth(startMonth);
 		}
 	}
 }
